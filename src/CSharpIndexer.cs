@@ -73,3 +73,87 @@ public class CliParseResult
     [JsonPropertyName("error")]
     public string? Error { get; set; }
 }
+
+public class CliNode
+{
+    [JsonPropertyName("kind")]
+    public string Kind { get; set; }
+
+    [JsonPropertyName("qualifiedName")]
+    public string QualifiedName { get; set; }
+
+    [JsonPropertyName("sourceStart")]
+    public int SourceStart { get; set; }
+
+    [JsonPropertyName("sourceEnd")]
+    public int SourceEnd { get; set; }
+}
+
+public class CliImport
+{
+    [JsonPropertyName("source")]
+    public string Source { get; set; }
+}
+
+public class CliImportBinding
+{
+    [JsonPropertyName("localName")]
+    public string LocalName { get; set; }
+
+    [JsonPropertyName("importedName")]
+    public string ImportedName { get; set; }
+}
+
+public static class Program
+{
+    public static void Main(string[] args)
+    {
+        CliParseResult result;
+        try
+        {
+            result = Parse(File.ReadAllText(args[0]));
+        }
+        catch (Exception e)
+        {
+            result = new CliParseResult { Error = e.Message };
+        }
+        Console.WriteLine(JsonSerializer.Serialize(result));
+    }
+
+    public static CliParseResult Parse(string source)
+    {
+        var tree = CSharpSyntaxTree.ParseText(source);
+        var model = CSharpCompilation.Create(null, new[] { tree }).GetSemanticModel(tree);
+        var result = new CliParseResult();
+        foreach (var node in tree.GetRoot().DescendantNodes())
+        {
+            if (node is UsingDirectiveSyntax u)
+            {
+                if (u.Alias == null)
+                    result.Imports.Add(new CliImport { Source = u.NamespaceOrType.ToString() });
+                else
+                    result.ImportBindings.Add(new CliImportBinding { LocalName = u.Alias.Name.ToString(), ImportedName = u.NamespaceOrType.ToString() });
+            }
+            else if (node is MemberDeclarationSyntax m && model.GetDeclaredSymbol(m) is { } symbol)
+            {
+                result.Nodes.Add(new CliNode { Kind = symbol.Kind.ToString(), QualifiedName = symbol.ToDisplayString(), SourceStart = m.SpanStart, SourceEnd = m.Span.End });
+                if (symbol.DeclaredAccessibility == Accessibility.Public)
+                    result.ModulePublic.Add(symbol.ToDisplayString());
+            }
+            else if (node is InvocationExpressionSyntax call)
+            {
+                var access = call.Expression as MemberAccessExpressionSyntax;
+                result.References.Add(new CliReference
+                {
+                    SourceStart = call.SpanStart,
+                    SourceEnd = call.Span.End,
+                    RefName = (access?.Name ?? call.Expression).ToString(),
+                    ReceiverName = access?.Expression.ToString(),
+                    Arity = call.ArgumentList.Arguments.Count,
+                    ContainerQualifiedName = model.GetEnclosingSymbol(call.SpanStart)?.ToDisplayString()
+                });
+            }
+        }
+        return result;
+    }
+}
