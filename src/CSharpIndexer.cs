@@ -136,9 +136,10 @@ public static class Program
             }
             else if (node is MemberDeclarationSyntax m && model.GetDeclaredSymbol(m) is { } symbol)
             {
-                result.Nodes.Add(new CliNode { Kind = symbol.Kind.ToString(), QualifiedName = symbol.ToDisplayString(), SourceStart = m.SpanStart, SourceEnd = m.Span.End });
+                var name = symbol.ToDisplayString();
+                result.Nodes.Add(new CliNode { Kind = symbol.Kind.ToString(), QualifiedName = name, SourceStart = m.SpanStart, SourceEnd = m.Span.End });
                 if (symbol.DeclaredAccessibility == Accessibility.Public)
-                    result.ModulePublic.Add(symbol.ToDisplayString());
+                    result.ModulePublic.Add(name);
             }
             else if (node is InvocationExpressionSyntax call)
             {
